@@ -2,10 +2,7 @@ using System;
 using UnityEngine;
 
 using DataBuilder;
-using Locale;
-using UnblockRedBlock;
 using PriveLio;
-using PriveLio.Platform;
 
 public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHandlerBase, IGameScene
 {
@@ -187,8 +184,7 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
 		tutorial.SetActive(false);
 		InputManager.onEscape += OnMsgEscape;
 
-		// _param is dereferenced here, so callers must pass a non-null value.
-		if (_param.GetType() == typeof (string))
+		if (_param is string)
 		{
 			var msg = (string)_param;
 			if (msg.Equals("UnlockPackage"))

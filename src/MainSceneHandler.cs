@@ -2,10 +2,7 @@ using System;
 using UnityEngine;
 
 using DataBuilder;
-using UnblockRedBlock;
 using PriveLio;
-using PriveLio.Platform;
-using Locale;
 
 public class MainSceneHandler : MonoBehaviour, IHandlerBase,IGameScene
 {

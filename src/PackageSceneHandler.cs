@@ -2,10 +2,7 @@ using System;
 using UnityEngine;
 
 using DataBuilder;
-using Locale;
-using UnblockRedBlock;
 using PriveLio;
-using PriveLio.Platform;
 
 public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 {

@@ -497,6 +497,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 			{
 				Sound.Play("move_out");
 			}
+			if (onChangeMove != null) onChangeMove(currentBlock.currentPoint[0].x, currentBlock.currentPoint[0].y);
 			OnClear();
 		}
 		else if (moveLevel.Count > 0 && currentBlock.currentPoint != null && currentBlock.currentPoint[0] == moveLevel.Peek().point)
@@ -509,6 +510,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 			{
 				Sound.Play("block_move");
 			}
+			if (onChangeMove != null) onChangeMove(currentBlock.currentPoint[0].x, currentBlock.currentPoint[0].y);
 		}
 		
 		// Ends the grab, so drag and release events are ignored until the next press.

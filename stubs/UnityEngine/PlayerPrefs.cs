@@ -1,0 +1,72 @@
+// Stand-in for the engine's PlayerPrefs: saved keys in a JSON file outside the repository, written on every
+// Set. The file is $PLAYERPREFS_FILE, or ~/.config/unity3d/PlayerPrefs.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> values;
+
+		static string FilePath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
+				if (!string.IsNullOrEmpty(path)) return path;
+				return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "PlayerPrefs.json");
+			}
+		}
+
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				if (values != null) return values;
+				values = new Dictionary<string, object>();
+				if (File.Exists(FilePath))
+				{
+					foreach (KeyValuePair<string, JsonElement> pair in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)))
+					{
+						if (pair.Value.ValueKind == JsonValueKind.Number) values[pair.Key] = pair.Value.GetInt32();
+						else values[pair.Key] = pair.Value.GetString();
+					}
+				}
+				return values;
+			}
+		}
+
+		public static int GetInt(string key, int defaultValue = 0)
+		{
+			object value;
+			return Values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
+		}
+
+		public static string GetString(string key, string defaultValue = "")
+		{
+			object value;
+			return Values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
+		}
+
+		public static void SetInt(string key, int value)
+		{
+			Values[key] = value;
+			Save();
+		}
+
+		public static void SetString(string key, string value)
+		{
+			Values[key] = value;
+			Save();
+		}
+
+		public static void Save()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
+		}
+	}
+}
