@@ -10,13 +10,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Runs the game as examples/Host does: a new process is a reset of every static field, and the saved data
+/// Runs the game through examples/Host: a new process is a reset of every static field, and the saved data
 /// lives in a temporary PlayerPrefs file.
 /// </summary>
 public static class Game
 {
-	const float frame = 1f / 30;
-
 	/// <summary>A first start on a new install.</summary>
 	public static void Fresh()
 	{
@@ -28,63 +26,39 @@ public static class Game
 	/// <summary>Quits and starts again on the same saved data.</summary>
 	public static void Restart()
 	{
-		Application.Quit();
-		Engine.Frame(frame);
+		Host.Command("quit");
 		ResetProcess();
 		Start();
 	}
 
-	/// <summary>Makes the first scene's object with Director and InputManager and runs half a second.</summary>
 	public static void Start()
 	{
-		GameObject first = new GameObject("Director");
-		first.AddComponent<InputManager>();
-		first.AddComponent<Director>();
-		Run(0.5f);
+		Host.Start();
 	}
 
 	public static void Run(float seconds)
 	{
-		for (float t = 0; t < seconds; t += frame) Engine.Frame(frame);
+		Host.Run(seconds);
 	}
 
-	/// <summary>A tap on a button of the top popup, else of the current scene.</summary>
 	public static void Click(string method)
 	{
-		List<MonoBehaviour> popups = Popups();
-		(popups.Count > 0 ? popups[popups.Count - 1] : CurrentScene()).gameObject.SendMessage(method);
-		Run(0.5f);
+		Host.Command("click", method);
 	}
 
 	public static void Tap(string name)
 	{
-		GameObject.Find(name).GetComponent<tk2dUIItem>().SimulateClick();
-		Run(0.5f);
+		Host.Command("tap", name);
 	}
 
 	public static void Escape()
 	{
-		Input.escapeHeld = true;
-		Engine.Frame(frame);
-		Input.escapeHeld = false;
-		Run(0.5f);
+		Host.Command("escape");
 	}
 
-	/// <summary>Press, move in steps of at most 10 pixels, release.</summary>
 	public static void Drag(float x1, float y1, float x2, float y2)
 	{
-		Input.mousePosition = new Vector3(x1, y1, 0);
-		Input.mouseHeld = true;
-		Engine.Frame(frame);
-		int steps = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(x2 - x1), Math.Abs(y2 - y1)) / 10));
-		for (int i = 1; i <= steps; i++)
-		{
-			Input.mousePosition = new Vector3(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps, 0);
-			Engine.Frame(frame);
-		}
-		Input.mouseHeld = false;
-		Engine.Frame(frame);
-		Run(0.5f);
+		Host.Command("drag", x1.ToString(), y1.ToString(), x2.ToString(), y2.ToString());
 	}
 
 	/// <summary>Drags the block from the middle of board cell (x, y) by (dx, dy) cells; a cell is 160 pixels.</summary>
@@ -96,21 +70,12 @@ public static class Game
 
 	public static MonoBehaviour CurrentScene()
 	{
-		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-		{
-			if (b is IGameScene) return b;
-		}
-		return null;
+		return Host.CurrentScene();
 	}
 
 	public static List<MonoBehaviour> Popups()
 	{
-		List<MonoBehaviour> popups = new List<MonoBehaviour>();
-		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-		{
-			if (b is IPopupWnd) popups.Add(b);
-		}
-		return popups;
+		return Host.Popups();
 	}
 
 	public static string SceneName { get { return CurrentScene().name; } }

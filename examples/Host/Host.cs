@@ -10,10 +10,7 @@ public static class Host
 
 	static void Main()
 	{
-		GameObject first = new GameObject("Director");
-		first.AddComponent<InputManager>();
-		first.AddComponent<Director>();
-		Run(0.5f);
+		Start();
 		Status();
 
 		string line;
@@ -32,10 +29,20 @@ public static class Host
 			}
 			Status();
 		}
-		if (!Engine.hasQuit) Command(new[] { "quit" });
+		if (!Engine.hasQuit) Command("quit");
 	}
 
-	static void Command(string[] words)
+	/// <summary>Makes the first scene's object with Director and InputManager and runs half a second.</summary>
+	public static void Start()
+	{
+		GameObject first = new GameObject("Director");
+		first.AddComponent<InputManager>();
+		first.AddComponent<Director>();
+		Run(0.5f);
+	}
+
+	/// <summary>Carries out one command, then lets half a second pass.</summary>
+	public static void Command(params string[] words)
 	{
 		switch (words[0])
 		{
@@ -100,12 +107,12 @@ public static class Host
 		Engine.Frame(frame);
 	}
 
-	static void Run(float seconds)
+	public static void Run(float seconds)
 	{
 		for (float t = 0; t < seconds && !Engine.hasQuit; t += frame) Engine.Frame(frame);
 	}
 
-	static MonoBehaviour CurrentScene()
+	public static MonoBehaviour CurrentScene()
 	{
 		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
@@ -114,7 +121,7 @@ public static class Host
 		return null;
 	}
 
-	static List<MonoBehaviour> Popups()
+	public static List<MonoBehaviour> Popups()
 	{
 		List<MonoBehaviour> popups = new List<MonoBehaviour>();
 		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
