@@ -41,29 +41,20 @@ namespace UnityEngine
 
 		public static void ShowAchievementsUI()
 		{
-			if (reportedProgress.Count == 0)
-			{
-				Debug.Log("[social] achievements: none reported");
-				return;
-			}
-			Debug.Log("[social] achievements:");
-			foreach (KeyValuePair<string, double> entry in reportedProgress)
-			{
-				Debug.Log("[social]   " + entry.Key + " " + entry.Value + "%");
-			}
+			Print("achievements", reportedProgress, "%");
 		}
 
 		public static void ShowLeaderboardUI()
 		{
-			if (reportedScores.Count == 0)
+			Print("leaderboards", reportedScores, "");
+		}
+
+		static void Print<T>(string what, OrderedDictionary<string, T> reported, string unit)
+		{
+			Debug.Log("[social] " + what + ":" + (reported.Count == 0 ? " none reported" : ""));
+			foreach (KeyValuePair<string, T> entry in reported)
 			{
-				Debug.Log("[social] leaderboards: none reported");
-				return;
-			}
-			Debug.Log("[social] leaderboards:");
-			foreach (KeyValuePair<string, long> entry in reportedScores)
-			{
-				Debug.Log("[social]   " + entry.Key + " " + entry.Value);
+				Debug.Log("[social]   " + entry.Key + " " + entry.Value + unit);
 			}
 		}
 	}
