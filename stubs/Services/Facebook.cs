@@ -42,7 +42,12 @@ public static class FB
 	public static string testUserFirstName = "Tester";
 	public static string testUserLastName = "Player";
 
-	public static bool IsLoggedIn { get; private set; }
+	/// <summary>The session is remembered on the device, as the SDK does, so it outlasts a restart.</summary>
+	public static bool IsLoggedIn
+	{
+		get { return PlayerPrefs.GetInt("FB.session", 0) == 1; }
+		private set { PlayerPrefs.SetInt("FB.session", value ? 1 : 0); }
+	}
 
 	/// <summary>Signs in the local test user and calls back at once.</summary>
 	public static void Login(string scope, Action<FBResult> callback)
