@@ -53,6 +53,8 @@ public static class Host
 				break;
 			case "tap":
 				GameObject tapped = GameObject.Find(words[1]);
+				// An open popup covers the screen: only its own items can be tapped.
+				if (tapped != null && Popups().Count > 0 && !tapped.transform.IsChildOf(Popups()[Popups().Count - 1].transform)) tapped = null;
 				tk2dUIItem item = null;
 				if (tapped == null || !tapped.transform.TryGetComponent(out item)) Console.WriteLine("nothing to tap: " + words[1]);
 				else item.SimulateClick();

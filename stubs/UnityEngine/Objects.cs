@@ -287,6 +287,15 @@ namespace UnityEngine
 			return t;
 		}
 
+		public bool IsChildOf(Transform ancestor)
+		{
+			for (Transform t = this; t != null; t = t._parent)
+			{
+				if (t == ancestor) return true;
+			}
+			return false;
+		}
+
 		/// <summary>Local to world space through the parents' positions and scales (rotations are not applied).</summary>
 		public Vector3 TransformPoint(Vector3 point)
 		{
