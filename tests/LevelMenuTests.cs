@@ -106,4 +106,43 @@ public class LevelMenuTests
 		Assert.Equal("LevelScene", Game.SceneName);
 		Assert.Null(Game.TopPopup);
 	}
+
+	[Fact]
+	public void TheHintButtonSpendsAHintAndShowsTheGuideUntilNoneAreLeft()
+	{
+		StartInMenu("Level0_0_0", 9999);
+		Game.Tap("Level1");
+		PlaySceneHandler play = (PlaySceneHandler)Game.CurrentScene();
+		Game.DragCell(3, 0, -1, 0);
+		Game.Click("OnClick_hint");
+		Assert.Equal("HintTutorialPopup", Game.TopPopup);
+
+		PriveLio.Wallet.Gain("hint", 1);
+		Game.Click("OnClick_Ok");
+		Assert.Null(Game.TopPopup);
+		Assert.Equal(0, PriveLio.Wallet.GetItemCount("hint"));
+		Assert.Equal("0", play.moveCount.text);
+		Assert.Equal(new Point(3, 0), GameObject.Find("BlockBox1").GetComponent<BlockBoxHandler>().currentPoint[0]);
+		Assert.True(play.puzzle.hintGuide.gameObject.activeSelf);
+
+		Game.Click("OnClick_hint");
+		Assert.Equal("HintPopup", Game.TopPopup);
+	}
+
+	[Fact]
+	public void TheMenuPopupLeadsToTheLevelMenuAndTheMainMenu()
+	{
+		StartInMenu("Level0_0_0", 9999);
+		Game.Tap("Level1");
+		Game.Click("OnClick_Menu");
+		Game.Click("OnClick_Level");
+		Assert.Equal("LevelScene", Game.SceneName);
+
+		Game.Tap("Level1");
+		Game.Escape();
+		Assert.Equal("MenuPopup", Game.TopPopup);
+		Game.Click("OnClick_MainMenu");
+		Assert.Equal("MainScene", Game.SceneName);
+		Assert.Null(Game.TopPopup);
+	}
 }
