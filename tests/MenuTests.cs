@@ -104,19 +104,27 @@ public class MenuTests
 		Assert.False(Game.Data.packagesets[1].record.isUnlockedPackageset);
 	}
 
-	[Fact]
-	public void CrownsBelowFiftyUnlockNothing()
+	/// <summary>
+	/// Set 0 holds 40 levels, fewer than the thresholds: five copies of package A make 100, so each crowned
+	/// level counts five times.
+	/// </summary>
+	[Theory]
+	[InlineData(9, 0, 0)]
+	[InlineData(10, 1, 0)]
+	[InlineData(18, 1, 1)]
+	public void CrownThresholdsUnlockTheRookieThenTheMasterSet(int crowned, int rookie, int master)
 	{
-		string[] keys = new string[80];
-		for (int i = 0; i < 40; i++)
-		{
-			keys[2 * i] = "Level0_" + i / 20 + "_" + i % 20;
-			keys[2 * i + 1] = "{\"bestmove\":9999,\"crown\":true}";
-		}
-		Player(keys);
+		Game.Fresh();
+		PlayerPrefs.SetString("Package0_0", "{\"isUnlockedPackage\":true}");
+		Data.Package a = Game.Data.packagesets[0].packages[0];
+		Game.Data.packagesets[0].packages = new[] { a, a, a, a, a };
+		for (int l = 0; l < crowned; l++) a.levels[l].record.crown = true;
+		Game.Start();
 
-		Assert.Equal(0, Wallet.GetItemCount("rookiepackage"));
-		Assert.Equal(0, Wallet.GetItemCount("masterpackage"));
+		Assert.Equal(rookie, Wallet.GetItemCount("rookiepackage"));
+		Assert.Equal(master, Wallet.GetItemCount("masterpackage"));
+		Assert.Equal(rookie == 1, Game.Data.packagesets[3].record.isUnlockedPackageset);
+		Assert.Equal(master == 1, Game.Data.packagesets[2].packages[0].levels[0].record.unlock);
 	}
 
 	[Fact]
