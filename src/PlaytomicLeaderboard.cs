@@ -4,7 +4,7 @@ using UnityEngine;
 using PriveLio;
 
 /// <summary>
-/// Saves and syncs the players's level records and purchased items with the cloud, under the stored
+/// Saves and syncs the player's level records and purchased items with the cloud, under the stored
 /// social-network id. A sync keeps the better of the two records.
 /// </summary>
 public class PlaytomicLeaderboard

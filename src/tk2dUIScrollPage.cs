@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The level menu's pager: one page shows at a time, filled by the parent's IScrollPage handler, with
-/// levelsPerPage level cells numbered across the pages. A horizontal swipe turns the page.
+/// levelsPerPage level cells numbered across the pages. A horizontal swipe turns the page; with no renderer,
+/// a page shows at once, not animated.
 /// </summary>
 public class tk2dUIScrollPage : MonoBehaviour
 {

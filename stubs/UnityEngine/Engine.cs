@@ -15,7 +15,7 @@ namespace UnityEngine
 		static List<KeyValuePair<float, Action>> invokes = new List<KeyValuePair<float, Action>>();
 
 		/// <summary>Seconds of game time since the first frame.</summary>
-		public static float time;
+		static float time;
 		/// <summary>True once Application.Quit has taken effect: OnApplicationQuit has run and PlayerPrefs are saved.</summary>
 		public static bool hasQuit;
 

@@ -88,10 +88,6 @@ namespace UnityEngine
 		bool active = true;
 		Transform _transform;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			this.name = name;
