@@ -61,21 +61,21 @@ public class CloudTests
 	}
 
 	[Fact]
-	public void StartWhileLoggedInTakesTheCloudRecords()
+	public void StartWhileLoggedInTakesAnotherInstallsCloudRecords()
 	{
-		Game.Fresh();
+		StartInPackageMenu();
+		Connect();
+		Game.Fresh(true);
 		PlayerPrefs.SetString("Package0_0", "{\"isUnlockedPackage\":true}");
-		PlayerPrefs.SetString("Level0_0_0", "{\"bestmove\":12,\"star\":3,\"crown\":false,\"unlock\":true}");
+		PlayerPrefs.SetString("Level0_0_0", "{\"bestmove\":20,\"star\":3,\"crown\":true,\"unlock\":true}");
 		FB.Login("user_friends", null);
-		Playtomic.Initialize("", "", "");
-		PlaytomicCloud.SetObject("100001/Package0_0", new ArrayList { 20, 1, 1, 1 });
-		PlaytomicCloud.SetObject("100001/purchased", new ArrayList { "adfree", 1 });
 
 		Game.Start();
 
 		Assert.Equal("Tester", PlayerPrefs.GetString("MyFacebookName"));
 		Assert.Equal(new ArrayList { 12, 3, 1, 1 }, ((ArrayList)PlaytomicCloud.ObjectForKey("100001/Package0_0")).GetRange(0, 4));
-		Assert.True(Game.Data.packagesets[0].packages[0].levels[0].record.crown);
+		Data.Level.Record record = Game.Data.packagesets[0].packages[0].levels[0].record;
+		Assert.Equal((12, 3, true), (record.bestmove, record.star, record.crown));
 		Assert.Equal(1, PriveLio.Wallet.GetItemCount("adfree"));
 	}
 

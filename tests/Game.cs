@@ -15,11 +15,12 @@ using Xunit;
 /// </summary>
 public static class Game
 {
-	/// <summary>A first start on a new install.</summary>
-	public static void Fresh()
+	/// <summary>A first start on a new install, with a new cloud unless the last install's is shared.</summary>
+	public static void Fresh(bool sharedCloud = false)
 	{
-		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
-		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
+		string id = Guid.NewGuid().ToString();
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + id + ".json"));
+		if (!sharedCloud) Environment.SetEnvironmentVariable("CLOUD_FILE", Path.Combine(Path.GetTempPath(), "cloud-" + id + ".json"));
 		ResetProcess();
 	}
 

@@ -1,12 +1,24 @@
-// Stand-in for the cloud key/value server: a small store kept in the process, values kept as JSON text like a server round trip.
+// Stand-in for the cloud key/value server: a small store kept in a JSON file that outlives the run, $CLOUD_FILE or
+// ~/.config/unity3d/Cloud.json, so installs that use one file share one cloud.
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 
 public static class Playtomic
 {
-	/// <summary>Connects to the cloud (no network is used); afterwards the cloud is loaded.</summary>
+	/// <summary>Connects to the cloud (no network is used): reads the cloud file; afterwards the cloud is loaded.</summary>
 	public static void Initialize(string publicKey, string privateKey, string apiUrl)
 	{
+		PlaytomicCloud.store.Clear();
+		if (File.Exists(PlaytomicCloud.FilePath))
+		{
+			foreach (KeyValuePair<string, JsonElement> pair in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(PlaytomicCloud.FilePath)))
+			{
+				PlaytomicCloud.store[pair.Key] = pair.Value.GetRawText();
+			}
+		}
 		PlaytomicCloud.loaded = true;
 		Debug.Log("[cloud] initialized for " + apiUrl);
 	}
@@ -14,8 +26,13 @@ public static class Playtomic
 
 public static class PlaytomicCloud
 {
-	static Dictionary<string, string> store = new Dictionary<string, string>();
+	internal static Dictionary<string, string> store = new Dictionary<string, string>();
 	internal static bool loaded;
+
+	internal static string FilePath
+	{
+		get { return PlayerPrefs.SavedFile("CLOUD_FILE", "Cloud.json"); }
+	}
 
 	public static bool IsLoaded
 	{
@@ -62,6 +79,7 @@ public static class PlaytomicCloud
 		}
 		string text = MiniJSON.jsonEncode(value);
 		store[key] = text;
+		PlayerPrefs.Write(FilePath, store.ToDictionary(pair => pair.Key, pair => JsonDocument.Parse(pair.Value).RootElement));
 		Debug.Log("[cloud] set " + key + " = " + text);
 	}
 

@@ -15,10 +15,16 @@ namespace UnityEngine
 		{
 			get
 			{
-				string path = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
-				if (!string.IsNullOrEmpty(path)) return path;
-				return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "PlayerPrefs.json");
+				return SavedFile("PLAYERPREFS_FILE", "PlayerPrefs.json");
 			}
+		}
+
+		/// <summary>The file named by the variable, else ~/.config/unity3d/&lt;name&gt;, whether or not the folder exists yet.</summary>
+		internal static string SavedFile(string variable, string name)
+		{
+			string path = Environment.GetEnvironmentVariable(variable);
+			if (!string.IsNullOrEmpty(path)) return path;
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", name);
 		}
 
 		static Dictionary<string, object> Values
@@ -65,8 +71,14 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
+			Write(FilePath, Values);
+		}
+
+		/// <summary>Writes the values as indented JSON, making the folder when missing.</summary>
+		internal static void Write(string path, object values)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+			File.WriteAllText(path, JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true }));
 		}
 	}
 }
