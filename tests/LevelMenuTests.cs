@@ -4,12 +4,12 @@ using Xunit;
 
 public class LevelMenuTests
 {
-	/// <summary>Starts in the level menu of package A, the daily reward taken, with one level record saved.</summary>
-	internal static void StartInMenu(string level, int bestmove, int page = 0, bool openB = false)
+	/// <summary>Starts in the level menu of package A, the daily reward taken, with one level record saved and one more package open if asked.</summary>
+	internal static void StartInMenu(string level, int bestmove, int page = 0, int open = 0)
 	{
 		Game.Fresh();
 		PlayerPrefs.SetString("Package0_0", "{\"isUnlockedPackage\":true}");
-		if (openB) PlayerPrefs.SetString("Package0_1", "{\"isUnlockedPackage\":true}");
+		if (open > 0) PlayerPrefs.SetString("Package0_" + open, "{\"isUnlockedPackage\":true}");
 		PlayerPrefs.SetString("Packageset0", "{\"isUnlockedPackageset\":false,\"pages\":[" + page + "]}");
 		PlayerPrefs.SetString(level, "{\"bestmove\":" + bestmove + ",\"star\":0,\"crown\":false,\"unlock\":true}");
 		PlayerPrefs.SetString("dailyRewardStartDate", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
@@ -69,7 +69,7 @@ public class LevelMenuTests
 	[InlineData(9999, "LevelScene")]
 	public void ThePackagesFirstLevelOpensOnceThePreviousPackagesLastIsCleared(int bestmove, string scene)
 	{
-		StartInMenu("Level0_0_19", bestmove, 0, true);
+		StartInMenu("Level0_0_19", bestmove, 0, 1);
 		Game.Drag(500, 500, 100, 500);
 		Assert.Equal(bestmove == 9999, Part("Level21", "lockIcon").activeSelf);
 
@@ -96,10 +96,10 @@ public class LevelMenuTests
 
 	[Theory]
 	[InlineData(0)]
-	[InlineData(1)]
+	[InlineData(4)]
 	public void NoUnlockPopupWhenTheNextPackageIsOpenOrMissing(int package)
 	{
-		StartInMenu("Level0_" + package + "_18", 30, package, true);
+		StartInMenu("Level0_" + package + "_18", 30, package, Math.Max(package, 1));
 		Game.Tap("Level" + (package * 20 + 20));
 		Solve(Game.Data.currentLevel);
 

@@ -92,7 +92,7 @@ public class MenuTests
 
 	[Theory]
 	[InlineData("Level0_0_19", 1, 0)]
-	[InlineData("Level0_1_19", 0, 1)]
+	[InlineData("Level0_4_19", 0, 1)]
 	public void StartUnlocksASetWhenItsLevelIsCleared(string level, int rookie, int master)
 	{
 		Player(level, cleared);
@@ -104,21 +104,15 @@ public class MenuTests
 		Assert.False(Game.Data.packagesets[1].record.isUnlockedPackageset);
 	}
 
-	/// <summary>
-	/// Set 0 holds 40 levels, fewer than the thresholds: five copies of package A make 100, so each crowned
-	/// level counts five times.
-	/// </summary>
 	[Theory]
-	[InlineData(9, 0, 0)]
-	[InlineData(10, 1, 0)]
-	[InlineData(18, 1, 1)]
+	[InlineData(49, 0, 0)]
+	[InlineData(50, 1, 0)]
+	[InlineData(90, 1, 1)]
 	public void CrownThresholdsUnlockTheRookieThenTheMasterSet(int crowned, int rookie, int master)
 	{
 		Game.Fresh();
 		PlayerPrefs.SetString("Package0_0", "{\"isUnlockedPackage\":true}");
-		Data.Package a = Game.Data.packagesets[0].packages[0];
-		Game.Data.packagesets[0].packages = new[] { a, a, a, a, a };
-		for (int l = 0; l < crowned; l++) a.levels[l].record.crown = true;
+		for (int l = 0; l < crowned; l++) PlayerPrefs.SetString("Level0_" + l / 20 + "_" + l % 20, "{\"crown\":true}");
 		Game.Start();
 
 		Assert.Equal(rookie, Wallet.GetItemCount("rookiepackage"));

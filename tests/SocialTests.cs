@@ -73,6 +73,7 @@ public class SocialTests
 	}
 
 	[Theory]
+	[InlineData(0, 0)]
 	[InlineData(9, 49)]
 	[InlineData(10, 50)]
 	[InlineData(299, 0)]
@@ -88,9 +89,10 @@ public class SocialTests
 		int[] thresholds = { 10, 25, 50, 100, 200, 300 };
 		for (int i = 0; i < thresholds.Length; i++)
 		{
-			Assert.Equal(stars >= thresholds[i], Social.reportedProgress.ContainsKey("achievement_0" + i));
 			Assert.Equal(stars >= thresholds[i], PlayerPrefs.GetInt("Achievement" + i) == 1);
 		}
-		Assert.Equal(crowned >= 50, Social.reportedProgress.ContainsKey("achievement_36"));
+		string[] expected = Enumerable.Range(0, 6).Where(i => stars >= thresholds[i]).Select(i => "achievement_0" + i)
+			.Concat(crowned >= 50 ? new[] { "achievement_36" } : new string[0]).ToArray();
+		Assert.Equal(expected, Social.reportedProgress.Keys.OrderBy(k => k));
 	}
 }
