@@ -107,12 +107,13 @@ public class FacebookConnectPopupHandler : MonoBehaviour, IHandlerBase, IPopupWn
                     {
                         // Only block if nothing else has, so the UnBlock in the callback does not
                         // end another caller's block.
-                        if(!Scene.IsBlocked)
+                        bool blocked = !Scene.IsBlocked;
+                        if(blocked)
                         Scene.BlockWithMsg(Locale.GetString("gamecenter_loading"),Scene.PopupCamera);
 
                         FB.Login("user_friends", delegate(FBResult result)
                         {
-                            if (Scene.IsBlocked)
+                            if (blocked)
                                 Scene.UnBlock(Scene.PopupCamera);
 
                             // The popup closes with true only if the login worked; otherwise it
@@ -136,7 +137,8 @@ public class FacebookConnectPopupHandler : MonoBehaviour, IHandlerBase, IPopupWn
             case FacebookConnectState.LOGIN_STEP2:
                 if (FacebookSync.IsLogin())
                 {
-                    if (!Scene.IsBlocked)
+                    bool blocked = !Scene.IsBlocked;
+                    if (blocked)
                         Scene.BlockWithMsg("Data sync", Scene.PopupCamera);
 
 
@@ -165,7 +167,7 @@ public class FacebookConnectPopupHandler : MonoBehaviour, IHandlerBase, IPopupWn
 
                     FacebookSync.SyncPurchasedInfo(delegate(bool sync)
                     {
-                        if (Scene.IsBlocked)
+                        if (blocked)
                             Scene.UnBlock(Scene.PopupCamera);
 
                         if (sync)

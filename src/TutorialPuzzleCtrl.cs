@@ -180,6 +180,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 		if (null == viewCamera || !viewCamera.enabled) return;
 		if (Scene.IsCurtain()) return;
 		if (Scene.IsBlocked) return;
+		if (isClear) return;
 		
 		isMoveBlock = false;
 		
@@ -742,7 +743,8 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 		Vector3 worldPoint = gameObject.transform.TransformPoint(pos);
 		worldPoint += new Vector3(1.3f, 1.0f, -10);
 		// Finds the block to move by casting a ray into the grid from a point just inside the
-		// step's cell. If nothing is hit, the previous hintBlock is kept.
+		// step's cell. If nothing is hit, the previous hintBlock is kept; after a finished step MoveFinish
+		// has cleared it, and no new hint is shown.
 		Ray ray = new Ray(worldPoint, Vector3.forward);
 		
 		RaycastHit hit;
@@ -750,6 +752,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 		{
 			hintBlock = hit.collider.GetComponent<BlockBoxHandler>();
 		}
+		if (hintBlock == null) return;
 		
 		hintBlock.direction.gameObject.SetActive(true);
 		hintBlock.SetDirectionImage(directionNumber);

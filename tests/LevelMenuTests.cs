@@ -64,6 +64,21 @@ public class LevelMenuTests
 		Assert.Equal(crown, level.record.crown);
 	}
 
+	[Fact]
+	public void ATapWhileTheClearedBlockSlidesOutChangesNoRecord()
+	{
+		StartInMenu("Level0_0_0", 9999);
+		Game.Tap("Level1");
+		Data.Level level = Game.Data.currentLevel;
+		for (int i = 0; i < 3; i++) PuzzleTests.Replay(level.solution[i]);
+		Host.Drag(400, 320, 240, 320);
+		Host.Drag(80, 800, 80, 800);
+		Game.Run(0.5f);
+
+		Assert.Equal(4, level.record.bestmove);
+		Assert.True(level.record.crown);
+	}
+
 	[Theory]
 	[InlineData(15, "PlayScene")]
 	[InlineData(9999, "LevelScene")]

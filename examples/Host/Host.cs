@@ -94,7 +94,7 @@ public static class Host
 	}
 
 	/// <summary>Press, move in steps of at most 10 pixels, release.</summary>
-	static void Drag(float x1, float y1, float x2, float y2)
+	public static void Drag(float x1, float y1, float x2, float y2)
 	{
 		Input.mousePosition = new Vector3(x1, y1, 0);
 		Input.mouseHeld = true;
