@@ -148,7 +148,7 @@ public class GooglePlayPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 			Sound.Play("button_2");
         }
 
-        (PlayGamesPlatform.Instance as PlayGamesPlatform).SignOut();
+        PlayGamesPlatform.Instance.SignOut();
         SetLayout();
     }
 

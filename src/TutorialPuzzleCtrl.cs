@@ -156,10 +156,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 				p[j] = Coordinate.IndexToPuzzle(levelData.level[i][j]);
 			}
 
-			Vector3 pos = Vector3.zero;
-			
-			int width = levelData.level[i].Length;
-			pos = Coordinate.PuzzleToWorld((float)p[0].x, (float)p[0].y);
+			Vector3 pos = Coordinate.PuzzleToWorld(p[0].x, p[0].y);
 			pos.z = -10;
 			
 			b.transform.localPosition = pos;
@@ -168,7 +165,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 
 			// Compares array references, so only the first level entry (or a later entry that is
 			// the same array) becomes the goal block.
-			bool isClearBox = (levelData.level[i] == levelData.level[0]) ? true : false;
+			bool isClearBox = levelData.level[i] == levelData.level[0];
 			
 			b.SetData(viewCamera, p, isClearBox);
 			blockWidgets.Add(b);
@@ -464,9 +461,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 		
 		// The block's cell is updated on every drag step, so the clear check below and MoveFinish
 		// see the latest cell.
-		Point temp = Coordinate.WorldToPuzzle(point);
-		
-		currentBlock.SetCurrentPoint(temp);
+		currentBlock.SetCurrentPoint(Coordinate.WorldToPuzzle(point));
 		currentBlock.transform.localPosition = point;
 		
 		// The goal block clears the level once its first cell reaches (1,0). It is then snapped to
@@ -591,37 +586,37 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 		{
 			hintGuide.SetSprite("block_red_guide");
 			
-			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.17f, 4.04f, (float)-1);
-			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.95f, 0.97f, (float)-1);
-			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.92f, 3.12f, (float)-1);
-			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.04f, 2.05f, (float)-1);
+			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.17f, 4.04f, -1);
+			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.95f, 0.97f, -1);
+			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.92f, 3.12f, -1);
+			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.04f, 2.05f, -1);
 		}
 		else if (blockType.Equals("block_green"))
 		{
 			hintGuide.SetSprite("block_green_guide");
 			
-			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(1.86f, 1.51f, (float)-1);
-			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(0.69f, 0.98f, (float)-1);
-			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.89f, 1.8f, (float)-1);
-			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(1.62f, 0.68f, (float)-1);
+			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(1.86f, 1.51f, -1);
+			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(0.69f, 0.98f, -1);
+			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.89f, 1.8f, -1);
+			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(1.62f, 0.68f, -1);
 		}
 		else if (blockType.Equals("block_yellow"))
 		{
 			hintGuide.SetSprite("block_yellow_guide");
 			
-			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.15f, 1.56f, (float)-1);
-			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.93f, 0.93f, (float)-1);
-			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.96f, 1.85f, (float)-1);
-			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.03f, 0.68f, (float)-1);
+			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.15f, 1.56f, -1);
+			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.93f, 0.93f, -1);
+			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.96f, 1.85f, -1);
+			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.03f, 0.68f, -1);
 		}
 		else if (blockType.Equals("block_blue"))
 		{
 			hintGuide.SetSprite("block_blue_guide");
 
-			if (directionNumber == 1)       hintBlock.direction.transform.localPosition = new Vector3(1.85f, 4.23f, (float)-1);
-			else if (directionNumber == 2)  hintBlock.direction.transform.localPosition = new Vector3(0.68f, 1.01f, (float)-1);
-			else if (directionNumber == 3)  hintBlock.direction.transform.localPosition = new Vector3(0.98f, 3.2f, (float)-1);
-			else if (directionNumber == 4)  hintBlock.direction.transform.localPosition = new Vector3(1.61f, 1.93f, (float)-1);
+			if (directionNumber == 1)       hintBlock.direction.transform.localPosition = new Vector3(1.85f, 4.23f, -1);
+			else if (directionNumber == 2)  hintBlock.direction.transform.localPosition = new Vector3(0.68f, 1.01f, -1);
+			else if (directionNumber == 3)  hintBlock.direction.transform.localPosition = new Vector3(0.98f, 3.2f, -1);
+			else if (directionNumber == 4)  hintBlock.direction.transform.localPosition = new Vector3(1.61f, 1.93f, -1);
 		}
 		
 		int cx1 = 0;
@@ -762,37 +757,37 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 		{
 			hintGuide.SetSprite("block_red_guide");
 			
-			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.17f, 4.04f, (float)-1);
-			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.95f, 0.97f, (float)-1);
-			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.92f, 3.12f, (float)-1);
-			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.04f, 2.05f, (float)-1);
+			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.17f, 4.04f, -1);
+			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.95f, 0.97f, -1);
+			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.92f, 3.12f, -1);
+			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.04f, 2.05f, -1);
 		}
 		else if (blockType.Equals("block_green"))
 		{
 			hintGuide.SetSprite("block_green_guide");
 			
-			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(1.86f, 1.51f, (float)-1);
-			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(0.69f, 0.98f, (float)-1);
-			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.89f, 1.8f, (float)-1);
-			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(1.62f, 0.68f, (float)-1);
+			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(1.86f, 1.51f, -1);
+			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(0.69f, 0.98f, -1);
+			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.89f, 1.8f, -1);
+			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(1.62f, 0.68f, -1);
 		}
 		else if (blockType.Equals("block_yellow"))
 		{
 			hintGuide.SetSprite("block_yellow_guide");
 			
-			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.15f, 1.56f, (float)-1);
-			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.93f, 0.93f, (float)-1);
-			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.96f, 1.85f, (float)-1);
-			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.03f, 0.68f, (float)-1);
+			if (directionNumber == 1)	hintBlock.direction.transform.localPosition = new Vector3(3.15f, 1.56f, -1);
+			else if (directionNumber == 2)	hintBlock.direction.transform.localPosition = new Vector3(1.93f, 0.93f, -1);
+			else if (directionNumber == 3)	hintBlock.direction.transform.localPosition = new Vector3(0.96f, 1.85f, -1);
+			else if (directionNumber == 4)	hintBlock.direction.transform.localPosition = new Vector3(4.03f, 0.68f, -1);
 		}
 		else if (blockType.Equals("block_blue"))
 		{
 			hintGuide.SetSprite("block_blue_guide");
 			
-			if (directionNumber == 1)       hintBlock.direction.transform.localPosition = new Vector3(1.85f, 4.23f, (float)-1);
-			else if (directionNumber == 2)  hintBlock.direction.transform.localPosition = new Vector3(0.68f, 1.01f, (float)-1);
-			else if (directionNumber == 3)  hintBlock.direction.transform.localPosition = new Vector3(0.98f, 3.2f, (float)-1);
-			else if (directionNumber == 4)  hintBlock.direction.transform.localPosition = new Vector3(1.61f, 1.93f, (float)-1);
+			if (directionNumber == 1)       hintBlock.direction.transform.localPosition = new Vector3(1.85f, 4.23f, -1);
+			else if (directionNumber == 2)  hintBlock.direction.transform.localPosition = new Vector3(0.68f, 1.01f, -1);
+			else if (directionNumber == 3)  hintBlock.direction.transform.localPosition = new Vector3(0.98f, 3.2f, -1);
+			else if (directionNumber == 4)  hintBlock.direction.transform.localPosition = new Vector3(1.61f, 1.93f, -1);
 		}
 		
 		int cx1 = 0;
