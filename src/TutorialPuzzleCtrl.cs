@@ -61,7 +61,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 	public bool isHintMode = true;
 	
 	private List<BlockBoxHandler> blockWidgets = new List<BlockBoxHandler>();
-	private Stack<History> moveLevel = new Stack<History>();
+	private Stack<History> moveHistory = new Stack<History>();
 
 	private Holoville.HOTween.Sequence directionMoveObj;
 	private Vector3 hintPosition = Vector3.zero;
@@ -267,7 +267,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 		h.block = currentBlock;
 		h.point = currentBlock.currentPoint[0];
 		h.hindex = hintIndex;
-		moveLevel.Push(h);
+		moveHistory.Push(h);
 	}
 	
 	private void OnMouseDrag(Vector3 mousePosition)
@@ -496,7 +496,7 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 			if (onChangeMove != null) onChangeMove(currentBlock.currentPoint[0].x, currentBlock.currentPoint[0].y);
 			OnClear();
 		}
-		else if (moveLevel.Count > 0 && currentBlock.currentPoint != null && currentBlock.currentPoint[0] == moveLevel.Peek().point)
+		else if (moveHistory.Count > 0 && currentBlock.currentPoint != null && currentBlock.currentPoint[0] == moveHistory.Peek().point)
 		{
 			
 		}
@@ -619,94 +619,94 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 			else if (directionNumber == 4)  hintBlock.direction.transform.localPosition = new Vector3(1.61f, 1.93f, -1);
 		}
 		
-		int cx1 = 0;
-		int cy1 = 0;
-		int cx3 = 0;
-		int cy3 = 0;
+		int guideX = 0;
+		int guideY = 0;
+		int hintX = 0;
+		int hintY = 0;
 		
 		if (directionNumber == 1)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.UpDown;
 			
-			cx1 = cx;
+			guideX = cx;
 			
 			// Red and blue blocks put the guide one row lower than green and yellow blocks.
-			// Example: a red block at (2,3) with code 12 gives cy1 = 3 + 2 - 1 = 4.
+			// Example: a red block at (2,3) with code 12 gives guideY = 3 + 2 - 1 = 4.
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy + moveNumber - 1;
+				guideY = cy + moveNumber - 1;
 			}
 			else
 			{
-				cy1 = cy + moveNumber;
+				guideY = cy + moveNumber;
 			}
 			
-			cx3 = cx;
-			cy3 = cy1;
+			hintX = cx;
+			hintY = guideY;
 		}
 		else if (directionNumber == 2)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.UpDown;
 			
-			cx1 = cx;
+			guideX = cx;
 
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy - moveNumber - 1;
+				guideY = cy - moveNumber - 1;
 			}
 			else
 			{
-				cy1 = cy - moveNumber;
+				guideY = cy - moveNumber;
 			}
 			
-			cx3 = cx;
-			cy3 = cy1;
+			hintX = cx;
+			hintY = guideY;
 		}
 		else if (directionNumber == 3)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.LeftRight;
 			
-			cx1 = cx - moveNumber;
+			guideX = cx - moveNumber;
 			
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy - 1;
+				guideY = cy - 1;
 			}
 			else
 			{
-				cy1 = cy;
+				guideY = cy;
 			}
 			
-			cx3 = cx - moveNumber;
-			cy3 = cy1;
+			hintX = cx - moveNumber;
+			hintY = guideY;
 		}
 		else if (directionNumber == 4)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.LeftRight;
 			
-			cx1 = cx + moveNumber;
+			guideX = cx + moveNumber;
 
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy - 1;
+				guideY = cy - 1;
 			}
 			else
 			{
-				cy1 = cy;
+				guideY = cy;
 			}
 			
-			cx3 = cx + moveNumber;
-			cy3 = cy1;
+			hintX = cx + moveNumber;
+			hintY = guideY;
 		}
 		
 		// This has to run after the arrow's local position has been set above, because it loops
 		// the arrow from there.
 		MoveDirection(directionNumber);
 		
-		hintPosition = Coordinate.PuzzleToWorld(cx3, cy3);
-		Vector3 pos3 = Coordinate.PuzzleToWorld(cx1, cy1);
-		pos3.z = -5;
-		hintGuide.transform.localPosition = pos3;
+		hintPosition = Coordinate.PuzzleToWorld(hintX, hintY);
+		Vector3 guidePosition = Coordinate.PuzzleToWorld(guideX, guideY);
+		guidePosition.z = -5;
+		hintGuide.transform.localPosition = guidePosition;
 		
 		// Only the hint block keeps its collider, so it is the only block that can be picked.
 		// Blocks are matched by name, which GenerateBlock makes unique ("BlockBox" + index).
@@ -790,90 +790,90 @@ public class TutorialPuzzleCtrl : MonoBehaviour
 			else if (directionNumber == 4)  hintBlock.direction.transform.localPosition = new Vector3(1.61f, 1.93f, -1);
 		}
 		
-		int cx1 = 0;
-		int cy1 = 0;
-		int cx3 = 0;
-		int cy3 = 0;
+		int guideX = 0;
+		int guideY = 0;
+		int hintX = 0;
+		int hintY = 0;
 		
 		if (directionNumber == 1)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.UpDown;
 			
-			cx1 = cx;
+			guideX = cx;
 			
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy + moveNumber - 1;
+				guideY = cy + moveNumber - 1;
 			}
 			else
 			{
-				cy1 = cy + moveNumber;
+				guideY = cy + moveNumber;
 			}
 			
-			cx3 = cx;
-			cy3 = cy1;
+			hintX = cx;
+			hintY = guideY;
 		}
 		else if (directionNumber == 2)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.UpDown;
 			
-			cx1 = cx;
+			guideX = cx;
 			
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy - moveNumber - 1;
+				guideY = cy - moveNumber - 1;
 			}
 			else
 			{
-				cy1 = cy - moveNumber;
+				guideY = cy - moveNumber;
 			}
 			
-			cx3 = cx;
-			cy3 = cy1;
+			hintX = cx;
+			hintY = guideY;
 		}
 		else if (directionNumber == 3)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.LeftRight;
 			
-			cx1 = cx - moveNumber;
+			guideX = cx - moveNumber;
 			
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy - 1;
+				guideY = cy - 1;
 			}
 			else
 			{
-				cy1 = cy;
+				guideY = cy;
 			}
 			
-			cx3 = cx - moveNumber;
-			cy3 = cy1;
+			hintX = cx - moveNumber;
+			hintY = guideY;
 		}
 		else if (directionNumber == 4)
 		{
 			hintBlock.moveType = BlockBoxHandler.eMoveType.LeftRight;
 			
-			cx1 = cx + moveNumber;
+			guideX = cx + moveNumber;
 			
 			if (blockType.Equals("block_red") || blockType.Equals("block_blue"))
 			{
-				cy1 = cy - 1;
+				guideY = cy - 1;
 			}
 			else
 			{
-				cy1 = cy;
+				guideY = cy;
 			}
 			
-			cx3 = cx + moveNumber;
-			cy3 = cy1;
+			hintX = cx + moveNumber;
+			hintY = guideY;
 		}
 		
 		MoveDirection(directionNumber);
 		
-		hintPosition = Coordinate.PuzzleToWorld(cx3, cy3);
-		Vector3 pos3 = Coordinate.PuzzleToWorld(cx1, cy1);
-		pos3.z = -5;
-		hintGuide.transform.localPosition = pos3;
+		hintPosition = Coordinate.PuzzleToWorld(hintX, hintY);
+		Vector3 guidePosition = Coordinate.PuzzleToWorld(guideX, guideY);
+		guidePosition.z = -5;
+		hintGuide.transform.localPosition = guidePosition;
 		
 		for (int i = 0; i < blockWidgets.Count; i++)
 		{
