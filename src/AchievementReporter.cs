@@ -3,7 +3,7 @@ using UnityEngine;
 using PriveLio;
 
 /// <summary>
-/// The chain runs SyncSocial, then SyncLeader1, then SyncLeader2, then funcEnd.
+/// The chain runs SyncSocial, then SyncStarLeaderboard, then SyncCrownLeaderboard, then funcEnd.
 /// </summary>
 public static class AchievementReporter
 {
@@ -12,7 +12,7 @@ public static class AchievementReporter
 	/// <summary>
 	/// SyncSocial 
 	/// 1. 달성한 업적을 소셜 플랫폼에 보고
-	/// 2. SyncLeader1 호출
+	/// 2. SyncStarLeaderboard 호출
 	/// </summary>
 	/// <param name="funcEnd">Func end.</param>
 	public static void SyncSocial(Action funcEnd)
@@ -34,16 +34,16 @@ public static class AchievementReporter
 			}
 		}
 		
-		SyncLeader1( funcEnd);
+		SyncStarLeaderboard( funcEnd);
 	}
 
 	/// <summary>
-	/// SyncLeader1
+	/// SyncStarLeaderboard
 	/// 1. 리더보드의 Star count 항목에 대해서 보고
-	/// 2. SyncLeader2로 콜백
+	/// 2. SyncCrownLeaderboard로 콜백
 	/// </summary>
 	/// <param name="funcEnd">Func end.</param>
-	public static void SyncLeader1(Action funcEnd)
+	public static void SyncStarLeaderboard(Action funcEnd)
 	{
 		int total_star_count = 0;
 		int total_crown_count = 0;
@@ -83,12 +83,12 @@ public static class AchievementReporter
 		Social.ReportScore (total_star_count, "com.privelio.unblockredblock.leaderboard.star", (bool success) => {
 			// The crown report and funcEnd run only when the star report succeeds.
 			if(success == true){
-				SyncLeader2(funcEnd, total_crown_count);
+				SyncCrownLeaderboard(funcEnd, total_crown_count);
 			}
 		});
 	}
 
-	public static void SyncLeader2(Action funcEnd, int totalCrownCount)
+	public static void SyncCrownLeaderboard(Action funcEnd, int totalCrownCount)
 	{
 		Social.ReportScore (totalCrownCount, "com.privelio.unblockredblock.leaderboard.crown", (bool success) => {
 			// Called whatever the result of the crown report.
