@@ -191,17 +191,17 @@ public class Director : MonoBehaviour {
 		int cleared = 0;
 		int stars_gained = 0;
 
-		bool Content1_Completed = false;
+		bool A_Completed = false;
 		// The AllCrown flags start true and are cleared by any uncrowned level. A package name
 		// that never appears leaves its flag true and still grants the achievement.
 		bool A_AllCrown = true;
-		bool Content2_Completed = false;
+		bool B_Completed = false;
 		bool B_AllCrown = true;
-		bool Content3_Completed = false;
+		bool C_Completed = false;
 		bool C_AllCrown = true;
-		bool Content4_Completed = false;
+		bool D_Completed = false;
 		bool D_AllCrown = true;
-		bool Content5_Completed = false;
+		bool E_Completed = false;
 		bool E_AllCrown = true;
 		bool RA_Completed = false;
 		bool RA_AllCrown = true;
@@ -255,11 +255,11 @@ public class Director : MonoBehaviour {
 					// Completion is judged only by the last level of each package having a best
 					// move count under 9999.
 					if (j == (package.packages[i].levels.Length - 1)) {
-						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("A") && package.packages[i].levels[j].record.bestmove < 9999) { Content1_Completed = true; }
-						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("B") && package.packages[i].levels[j].record.bestmove < 9999) { Content2_Completed = true; }
-						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("C") && package.packages[i].levels[j].record.bestmove < 9999) { Content3_Completed = true; }
-						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("D") && package.packages[i].levels[j].record.bestmove < 9999) { Content4_Completed = true; }
-						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("E") && package.packages[i].levels[j].record.bestmove < 9999) { Content5_Completed = true; }
+						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("A") && package.packages[i].levels[j].record.bestmove < 9999) { A_Completed = true; }
+						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("B") && package.packages[i].levels[j].record.bestmove < 9999) { B_Completed = true; }
+						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("C") && package.packages[i].levels[j].record.bestmove < 9999) { C_Completed = true; }
+						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("D") && package.packages[i].levels[j].record.bestmove < 9999) { D_Completed = true; }
+						if (package.name.Equals("Klotski") && package.packages[i].name.Equals("E") && package.packages[i].levels[j].record.bestmove < 9999) { E_Completed = true; }
 
 						if (package.name.Equals("Rookie") && package.packages[i].name.Equals("Rookie_A") && package.packages[i].levels[j].record.bestmove < 9999) { RA_Completed = true; }
 						if (package.name.Equals("Rookie") && package.packages[i].name.Equals("Rookie_B") && package.packages[i].levels[j].record.bestmove < 9999) { RB_Completed = true; }
@@ -296,15 +296,15 @@ public class Director : MonoBehaviour {
 		if (stars_gained >= 300) { AchievementHelper.SetAchievement(5); }
 
 		//Klotski
-		if (Content1_Completed) { AchievementHelper.SetAchievement(6); }
+		if (A_Completed) { AchievementHelper.SetAchievement(6); }
 		if (A_AllCrown) { AchievementHelper.SetAchievement(7); }
-		if (Content2_Completed) { AchievementHelper.SetAchievement(8); }
+		if (B_Completed) { AchievementHelper.SetAchievement(8); }
 		if (B_AllCrown) { AchievementHelper.SetAchievement(9); }
-		if (Content3_Completed) { AchievementHelper.SetAchievement(10); }
+		if (C_Completed) { AchievementHelper.SetAchievement(10); }
 		if (C_AllCrown) { AchievementHelper.SetAchievement(11); }
-		if (Content4_Completed) { AchievementHelper.SetAchievement(12); }
+		if (D_Completed) { AchievementHelper.SetAchievement(12); }
 		if (D_AllCrown) { AchievementHelper.SetAchievement(13); }
-		if (Content5_Completed) { AchievementHelper.SetAchievement(14); }
+		if (E_Completed) { AchievementHelper.SetAchievement(14); }
 		if (E_AllCrown) { AchievementHelper.SetAchievement(15); }
 
 		//Master
