@@ -36,20 +36,20 @@ public class DailyRewardPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 	{
         // The "none" default does not parse, so it falls into the fallback branch below.
         string startDate = PlayerPrefs.GetString("dailyRewardStartDate", "none");
-        System.DateTime nowDate;
-        nowDate = new System.DateTime();
-        System.DateTime serverDate = System.DateTime.Now;
+        System.DateTime startDateTime;
+        startDateTime = new System.DateTime();
+        System.DateTime currentDate = System.DateTime.Now;
         System.TimeSpan dateDiff;
         
-        if (System.DateTime.TryParse(startDate, out nowDate))
+        if (System.DateTime.TryParse(startDate, out startDateTime))
         {
-            dateDiff = serverDate - nowDate;
+            dateDiff = currentDate - startDateTime;
         }
         else
         {
             // The fallback always gives exactly one day, so an unreadable start date counts as day
             // index 1 (4 hints).
-            dateDiff = serverDate - serverDate.AddDays(-1);
+            dateDiff = currentDate - currentDate.AddDays(-1);
         }
 
         // Day 0 gives 3 hints and each later day adds one, up to 9 on day 6. Any index outside

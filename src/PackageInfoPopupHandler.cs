@@ -48,19 +48,19 @@ public class PackageInfoPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         }
         else
         {
-            System.DateTime nowDate;
-            nowDate = new System.DateTime();
-            System.DateTime serverDate = System.DateTime.Now;
+            System.DateTime startDateTime;
+            startDateTime = new System.DateTime();
+            System.DateTime currentDate = System.DateTime.Now;
             System.TimeSpan dateDiff;
             
-            if (System.DateTime.TryParse(startDate, out nowDate))
+            if (System.DateTime.TryParse(startDate, out startDateTime))
             {
-                dateDiff = serverDate - nowDate;
+                dateDiff = currentDate - startDateTime;
             }
             else
             {
                 // An unparsable date counts as day 1, the same as in DailyRewardPopupHandler.
-                dateDiff = serverDate - serverDate.AddDays(-1);
+                dateDiff = currentDate - currentDate.AddDays(-1);
             }
 
             // A day is offered only while its dailyRewardN key is still 0. After day 6 the cycle
